@@ -13,8 +13,8 @@ namespace TextGuard {
             //Update Script Begins
             //Download location of the newer version, read from the remote file.
             string download_url = "";
-            //Delcaring version_string for version information from remote file
-            Version version_string = null;
+            //Declaring remote_version for version information from remote file
+            Version remote_version = null;
             //1st url
             string _update_url = @"http://www.updates.example/software/SoftwareUpdate.xml";
 
@@ -40,7 +40,7 @@ namespace TextGuard {
                             if ((main_textReader.NodeType == XmlNodeType.Text) && (main_textReader.HasValue)) {
                                 switch (elementName) {
                                     case "version":
-                                        version_string = new Version(main_textReader.Value);
+                                        remote_version = new Version(main_textReader.Value);
                                         break;
                                     case "url":
                                         download_url = main_textReader.Value;
@@ -62,10 +62,10 @@ namespace TextGuard {
             //Get current version information.
             Version ver = Assembly.GetExecutingAssembly().GetName().Version;
             //Compare version from application with remote xml files version number
-            if (ver.CompareTo(version_string) < 0) {
+            if (ver.CompareTo(remote_version) < 0) {
 
                 DialogResult update_info = MessageBox.Show("You are currently running version " + ver.Major + "." + ver.Minor + "." + ver.Build + "." + ver.Revision + "" +
-                                                           "\nVersion " + version_string.Major + "." + version_string.Minor + "." + version_string.Build + "." + version_string.Revision + " of Text Guard lite is now available." +
+                                                           "\nVersion " + remote_version.Major + "." + remote_version.Minor + "." + remote_version.Build + "." + remote_version.Revision + " of Text Guard lite is now available." +
                                                            "\n\nWould you like to download it?",
                                                            "Update Available", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation);
 
