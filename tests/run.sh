@@ -21,7 +21,12 @@ run() {
     http_proxy=http://127.0.0.1:$port timeout 30 mono bin/Debug/net48/TextGuard.exe 2>"$tmp/err" & app=$!
     missing=
     for step in "$@"; do
-        timeout 20 xdotool search --sync --name "^${step%%=*}\$" >/dev/null && xdotool key ${step#*=} || missing=${step%%=*}
+        window="^${step%%=*}\$"
+        timeout 20 xdotool search --sync --onlyvisible --name "$window" >/dev/null || missing=${step%%=*}
+        # a key pressed before the window takes the focus is lost: press again while it stays
+        for try in 1 2 3 4 5; do
+            [ -z "$missing" ] && sleep 0.5 && xdotool key ${step#*=} && sleep 1 && xdotool search --onlyvisible --name "$window" >/dev/null || break
+        done
     done
     wait $app
     rc=$?
