@@ -64,7 +64,7 @@ namespace TextGuard {
             //Compare version from application with remote xml files version number
             if (ver.CompareTo(remote_version) < 0) {
 
-                DialogResult update_info = MessageBox.Show("You are currently running version " + ver.Major + "." + ver.Minor + "." + ver.Build + "." + ver.Revision + "" +
+                DialogResult update_info = MessageBox.Show("You are currently running version " + ver.Major + "." + ver.Minor + "." + ver.Build + "." + ver.Revision +
                                                            "\nVersion " + remote_version.Major + "." + remote_version.Minor + "." + remote_version.Build + "." + remote_version.Revision + " of Text Guard lite is now available." +
                                                            "\n\nWould you like to download it?",
                                                            "Update Available", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation);
