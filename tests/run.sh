@@ -22,10 +22,11 @@ run() {
     missing=
     for step in "$@"; do
         window="^${step%%=*}\$"
-        timeout 20 xdotool search --sync --onlyvisible --name "$window" >/dev/null || missing=${step%%=*}
+        timeout 20 xdotool search --sync --onlyvisible --name "$window" >/dev/null || { missing=${step%%=*}; continue; }
         # a key pressed before the window takes the focus is lost: press again while it stays
         for try in 1 2 3 4 5; do
-            [ -z "$missing" ] && sleep 0.5 && xdotool key ${step#*=} && sleep 1 && xdotool search --onlyvisible --name "$window" >/dev/null || break
+            sleep 0.5; xdotool key ${step#*=}; sleep 1
+            xdotool search --onlyvisible --name "$window" >/dev/null || break
         done
     done
     wait $app
